@@ -22,14 +22,17 @@ namespace ObjectiveCMerger
             File.WriteAllText(sources[3], "#import \"B.h\"\n@implementation B\n@end\n");
             try
             {
-                Console.SetIn(new StringReader(typed + "\n"));
-                Type.GetType("ObjectiveCMerger.Program, ObjectiveCMerger")
-                    .GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static)
-                    .Invoke(null, new object[] { new string[0] });
+                // Run twice: the second run must not merge the first run's output again.
+                Console.SetIn(new StringReader(typed + "\n" + typed + "\n"));
+                var main = Type.GetType("ObjectiveCMerger.Program, ObjectiveCMerger")
+                    .GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static);
+                main.Invoke(null, new object[] { new string[0] });
+                main.Invoke(null, new object[] { new string[0] });
 
                 var text = File.ReadAllText(Path.Combine(dir, outputName));
                 Assert.StartsWith("#import <Foundation/Foundation.h>" + Environment.NewLine + "#import <objc/runtime.h>" + Environment.NewLine, text);
                 Assert.Equal(3, text.Split("#import").Length);
+                Assert.Equal(5, text.Split("@end").Length);
                 var at = new[] { "@interface A", "@interface B", "@implementation A", "@implementation B" }.Select(x => text.IndexOf(x)).ToArray();
                 Assert.All(at, x => Assert.True(x > 0));
                 Assert.True(Math.Max(at[0], at[1]) < Math.Min(at[2], at[3]));

@@ -33,7 +33,7 @@ namespace ObjectiveCMerger
 
             // All .h files come before all .m files, so headers precede implementations in the
             // output.
-            foreach (var file in filesCollection.Where(x => Path.GetFullPath(x) != Path.GetFullPath(outputName)))
+            foreach (var file in filesCollection.Where(x => x != Path.GetFullPath(outputName)))
             {
                 var content = File.ReadAllText(file);
 

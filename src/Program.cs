@@ -20,7 +20,7 @@ namespace ObjectiveCMerger
             {
                 "*.h",
                 "*.m"
-            }.SelectMany(x => Directory.GetFiles(Environment.CurrentDirectory, x, SearchOption.AllDirectories)).Select(x => x);
+            }.SelectMany(x => Directory.GetFiles(Environment.CurrentDirectory, x, SearchOption.AllDirectories));
 
             var sb = new StringBuilder();
             Console.WriteLine("Type output filename. Press enter if you want default name...");

@@ -8,7 +8,7 @@ namespace ObjectiveCMerger
 {
     class Program
     {
-        static Regex _importRegex = new Regex(@"((#import)\s{1}(""|<)([^""<>]+)(""|>))", (RegexOptions.IgnoreCase | RegexOptions.Multiline | RegexOptions.Compiled));
+        static Regex _importRegex = new Regex(@"((#import)\s(""|<)([^""<>]+)(""|>))", RegexOptions.IgnoreCase | RegexOptions.Multiline | RegexOptions.Compiled);
 
         static void Main(string[] args)
         {
